@@ -56,11 +56,6 @@ namespace SimViewerBrowser
             }
             set
             {
-                if (playerPort == value)
-                {
-                    return;
-                }
-
                 playerPort = value;
                 try
                 {
@@ -235,7 +230,7 @@ namespace SimViewerBrowser
             }
             else
             {
-                FormUtil.placeWindow(this, Properties.Settings.Default.Left, Properties.Settings.Default.Top, Properties.Settings.Default.Width, Properties.Settings.Default.Height);
+                this.Restore();
             }
             this.BringToFront();
             this.browser.DocumentTitleChanged += browser_DocumentTitleChanged;
@@ -369,6 +364,14 @@ namespace SimViewerBrowser
                 this.Restore();
         }
 
+        private void Restore()
+        {
+            if (Properties.Settings.Default.Width != 0 && Properties.Settings.Default.Height != 0)
+            {
+                FormUtil.placeWindow(this, Properties.Settings.Default.Left, Properties.Settings.Default.Top, Properties.Settings.Default.Width, Properties.Settings.Default.Height);
+            }
+        }
+
         private void checkProxySettings()
         {
             if (browser.Version.Major == 6)
@@ -451,7 +454,7 @@ namespace SimViewerBrowser
                     Properties.Settings.Default.IsMaximized = (this.WindowState == FormWindowState.Maximized);
                     Properties.Settings.Default.Save();
 
-                    browser.Document.InvokeScript("shutdownSimViewer");
+                    browser.Document?.InvokeScript("shutdownSimViewer");
                     System.Threading.Thread.Sleep(2000);
                     browser = null;
 

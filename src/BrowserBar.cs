@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace SimViewerBrowser
+{
+    public class BrowserBar : UserControl
+    {
+    }
+}
