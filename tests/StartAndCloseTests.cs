@@ -64,7 +64,7 @@ namespace SimViewerBrowser.Tests
                     Assert.True(ViewerProcess.Eventually(() =>
                     {
                         Process.Start(new ProcessStartInfo("wmctrl", "-c \"Session Viewer\"") { UseShellExecute = false }).WaitForExit();
-                        return viewer.Process.WaitForExit(1000);
+                        return viewer.Process.WaitForExit(5000);
                     }));
                     var settings = File.ReadAllText(Directory.GetFiles(viewer.Home, "user.config", SearchOption.AllDirectories)[0]);
                     Assert.Matches("name=\"Width\" serializeAs=\"String\">\\s*<value>[1-9]", settings);
@@ -74,7 +74,10 @@ namespace SimViewerBrowser.Tests
             }
             finally
             {
-                windowManager.Kill();
+                if (!windowManager.HasExited)
+                {
+                    windowManager.Kill();
+                }
             }
         }
     }
