@@ -30,7 +30,7 @@ namespace SimViewerBrowser
             }
 
             //Block alt + enter
-            if (m.Msg == WM_SYSKEYDOWN)
+            if (m.Msg == WM_SYSKEYDOWN && keyCode == Keys.Enter)
             {
                 return true;
             }

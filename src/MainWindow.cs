@@ -43,8 +43,10 @@ namespace SimViewerBrowser
                 {
                     if (playerPort == 0)
                     {
-                        var regKey = Registry.CurrentUser.CreateSubKey(@"Software\TelbeTra\SimViewer\");
-                        playerPort = (int)regKey.GetValue(@"Port", defaultValue: 6681);
+                        using (var regKey = Registry.CurrentUser.CreateSubKey(@"Software\TelbeTra\SimViewer\"))
+                        {
+                            playerPort = (int)regKey.GetValue(@"Port", defaultValue: 6681);
+                        }
                     }
                 }
                 catch
@@ -59,9 +61,11 @@ namespace SimViewerBrowser
                 playerPort = value;
                 try
                 {
-                    var regKey = Registry.CurrentUser.CreateSubKey(@"Software\TelbeTra\SimViewer\");
-                    regKey.SetValue(@"Port", playerPort);
-                    regKey.SetValue(@"ServerName", playerPort == 0 ? "" : System.Net.Dns.GetHostName());
+                    using (var regKey = Registry.CurrentUser.CreateSubKey(@"Software\TelbeTra\SimViewer\"))
+                    {
+                        regKey.SetValue(@"Port", playerPort);
+                        regKey.SetValue(@"ServerName", playerPort == 0 ? "" : System.Net.Dns.GetHostName());
+                    }
                     
                 }
                 catch
@@ -217,8 +221,11 @@ namespace SimViewerBrowser
 
         public MainWindow(WindowType windowType)
         {
-            var disableBrowserKeysFilter = new DisableBrowserKeysFilter();
-            Application.AddMessageFilter(disableBrowserKeysFilter);
+            // the filter is application-wide: the main window's one also covers its pop-ups
+            if (windowType == WindowType.MainWindow)
+            {
+                Application.AddMessageFilter(new DisableBrowserKeysFilter());
+            }
 
             this.windowType = windowType;
             this.InitializeComponent();
@@ -284,6 +291,10 @@ namespace SimViewerBrowser
 
                 this.writeSystemInfoToLog();
                 this.checkProxySettings();
+                if (this.IsDisposed)
+                {
+                    return;
+                }
                 this.setupApplicationPaths();
 
                 this.Controls.Add(this.splash);
@@ -429,7 +440,7 @@ namespace SimViewerBrowser
         {
             var version = Assembly.GetExecutingAssembly().GetName().Version;
             Utils.Log.writeLine($"SimViewer.exe was built at: " + BuildDate().ToShortDateString());
-            Utils.Log.writeLine("Current version: " + version.Major + "." + version.MajorRevision);
+            Utils.Log.writeLine("Current version: " + version.Major + "." + version.Minor);
             Utils.Log.writeLine("Internet explorer version: " + browser.Version.ToString());
             Utils.Log.writeLine("OS Version: " + System.Environment.OSVersion.VersionString);
         }
@@ -483,6 +494,7 @@ namespace SimViewerBrowser
         private void browser_NewWindow2(object sender, NewWindow2EventArgs e)
         {
             var newWindow = new MainWindow(WindowType.Popup);
+            newWindow.playerPort = this.playerPort;
             PopupCounter.increment();
             newWindow.Show();
             newWindow.FormClosed += popup_FormClosed;
@@ -515,10 +527,13 @@ namespace SimViewerBrowser
 
             if (!String.IsNullOrEmpty(browser.Document.Cookie))
             {
-                var cookies = browser.Document.Cookie.Split('=');
-                if (cookies[0] == "lang")
+                foreach (var cookie in browser.Document.Cookie.Split(';'))
                 {
-                    SetResourceCulture(cookies[1]);
+                    var cookies = cookie.Trim().Split('=');
+                    if (cookies[0] == "lang")
+                    {
+                        SetResourceCulture(cookies[1]);
+                    }
                 }
             }
 
