@@ -10,7 +10,6 @@ using Cassini;
 using Microsoft.Win32;
 using System.Resources;
 using System.Globalization;
-using System.Reflection;
 
 namespace SimViewerBrowser
 {
