@@ -528,10 +528,10 @@ namespace SimViewerBrowser
             {
                 foreach (var cookie in browser.Document.Cookie.Split(';'))
                 {
-                    var cookies = cookie.Trim().Split('=');
-                    if (cookies[0] == "lang")
+                    var nameAndValue = cookie.Trim().Split('=');
+                    if (nameAndValue[0] == "lang")
                     {
-                        SetResourceCulture(cookies[1]);
+                        SetResourceCulture(nameAndValue[1]);
                     }
                 }
             }
