@@ -213,8 +213,7 @@ namespace SimViewerBrowser
         {
             this.splash.Width = (int)(this.Width * 0.99);
             this.splash.Height = (int)(this.Height * 0.99);
-            var point = new Point(0, 0);
-            this.splash.Location = point;
+            this.splash.Location = new Point(0, 0);
             this.splash.BringToFront();
         }
 

@@ -6,12 +6,10 @@ namespace SimViewerBrowser
         private static readonly object popUpLock = new object();
         public static int getCount()
         {
-            int retVal;
             lock (popUpLock)
             {
-                retVal = popUpCount;
+                return popUpCount;
             }
-            return retVal;
         }
 
         public static void increment()
