@@ -248,7 +248,7 @@ namespace SimViewerBrowser
             {
                 return;
             }
-            //đặt 1 mặc định
+            //defaults
             int _port = 6681;
             string _filepath = "";
 
